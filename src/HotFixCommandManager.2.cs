@@ -5,13 +5,11 @@ namespace HotFix
     using System.Collections.Generic;
     using System;
     using Proto;
-    using Proto.Common;
-    using Proto.Debug;
     /// <summary>
     /// Routes commands to one handler delegate per command type, either at once or from a queue
     /// drained in Update.
     /// </summary>
-    public class HotFixCommandManager : HotFixSingleton<HotFixCommandManager>
+    public partial class HotFixCommandManager : HotFixSingleton<HotFixCommandManager>
     {
         private Queue<HotFixIEngineCommandData> m_aEventQueue = new Queue<HotFixIEngineCommandData>();
         /// <summary>

@@ -9,7 +9,7 @@ namespace HotFix
     /// Double-buffered command bus: commands queued during a tick go into the other buffer and run
     /// on the next tick.
     /// </summary>
-    public class HotFixCommandManager : HotFixSingleton<HotFixCommandManager>
+    public partial class HotFixCommandManager : HotFixSingleton<HotFixCommandManager>
     {
         #region --------------------成员变量 ---------------------
         /// <summary>

@@ -1,8 +1,6 @@
 namespace HotFix
 {
     using Proto;
-    using Proto.Common;
-    using HotFix.Util;
     using UnityEngine;
 
     /// <summary>

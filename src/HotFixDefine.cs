@@ -19,6 +19,7 @@ namespace HotFix
         E_Fight,        // 战斗场景
         E_Login,        // 登陆场景
         E_Lobby,        // 大厅场景
+        E_Create_Tole,  // 创建角色
     }
     /// <summary>
     /// State drawn on a button: normal, red dot, new or locked.
@@ -29,6 +30,7 @@ namespace HotFix
         E_RedDot ,          // 英雄升级
         E_New,     // 新品
         E_Lock,      // 未解锁
+        E_HasNew = E_New,
     }
     
     public enum T_BaoXiangItemType

@@ -37,7 +37,7 @@ namespace HotFix
             PublicConst.bTiaolou = false;
             base.Init();
             
-            PublicConst.m_eCurLogicSceneType = m_eLogicSceneType;
+            PublicConst.m_eCurLogicSceneType = (T_LogicSceneType)m_eLogicSceneType;
             PublicConst.m_eCurSceneType = T_CopeSceneType.E_Lobby_Main;
             PublicConst.m_aCurCopeScene = null;
 

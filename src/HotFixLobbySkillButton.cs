@@ -65,7 +65,7 @@ namespace HotFix
 			aSmallButton.onClick.AddListener(this.UseButtonOnClick);
         }
 
-		public void SetData(int nSN, bool _bLock)
+		public void SetData(int nSN, bool _bLock = false)
 		{
 			m_nSN = nSN;
 			// SNs below SkillSNStart are treated as pets and get no skill data. m_aSkillData keeps

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using LuaInterface;
 
 using Proto.HotFix;
 using NetEngine;
@@ -43,7 +42,7 @@ namespace HotFix
             m_aBGM = aGameObject?.GetComponent<AudioSource>();
 
             base.Init();
-            PublicConst.m_eCurLogicSceneType = m_eLogicSceneType;
+            PublicConst.m_eCurLogicSceneType = (T_LogicSceneType)m_eLogicSceneType;
             PublicConst.m_eCurSceneType = T_CopeSceneType.CopeScene_Login_CreateTole;
             PublicConst.m_aCurCopeScene = null;
 
@@ -83,11 +82,11 @@ namespace HotFix
                 case 0:
                     break;
                 default:
-                    HotFixLogicManager.Instance.ChangeToSceneByType(HotFixT_LogicSceneType.E_Create_Tole);
+                    HotFixLogicManager.Instance.ChangeToSceneByType((int)HotFixT_LogicSceneType.E_Create_Tole);
                     return;
             }
 
-            HotFixLogicManager.Instance.ChangeToSceneByType(HotFixT_LogicSceneType.E_Create_Tole);
+            HotFixLogicManager.Instance.ChangeToSceneByType((int)HotFixT_LogicSceneType.E_Create_Tole);
 
         }
 
@@ -236,7 +235,7 @@ namespace HotFix
             }
             else
             {
-                HotFixLogicManager.Instance.ChangeToSceneByType(HotFixT_LogicSceneType.E_Create_Tole);
+                HotFixLogicManager.Instance.ChangeToSceneByType((int)HotFixT_LogicSceneType.E_Create_Tole);
             }
         }
 

@@ -7,8 +7,6 @@ using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using XLua;
-using LuaInterface;
 using UnityEngine.Events;
 
 namespace HotFix
@@ -52,7 +50,7 @@ namespace HotFix
             m_aHotFixClientToNet.AddListener();
 
             // Runs last so the login scene starts only after frame hooks and listeners exist.
-            HotFixLogicManager.Instance.ChangeToSceneByType(HotFixT_LogicSceneType.E_Login);
+            HotFixLogicManager.Instance.ChangeToSceneByType((int)HotFixT_LogicSceneType.E_Login);
         }
 
         #region ---------- Update ----------
@@ -67,6 +65,7 @@ namespace HotFix
             // A 2000 ms budget per frame; commands left over when it runs out move to the next
             // frame's queue.
             HotFixCommandManager.Instance.VTick(2000);
+            HotFixCommandManager.Instance.Update();
 
             HotFixLogicManager.Instance.Tick(Time.deltaTime);
 

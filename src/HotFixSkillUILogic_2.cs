@@ -1,4 +1,3 @@
-using Com.Game.Data;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -543,7 +542,7 @@ namespace HotFix
             // gold changed together and saved.
             if (Singleton<GameData>.Instance.GetSkillCardNumBySN(a.m_nSN) >= nFloat_1 && Singleton<GameData>.Instance.GoldNum >= nFloat)
             {
-                Singleton<GameData>.Instance.AddSkillLvUp(a.m_nSN, m_aCurSelectSkill.nLv);
+                Singleton<GameData>.Instance.AddSkillLvUp(a.m_nSN, 1);
                 Singleton<GameData>.Instance.SubSkillCardNumBySn(a.m_nSN, (int)nFloat_1);
                 Singleton<GameData>.Instance.SubGoldNum((int)nFloat);
                 Singleton<GameData>.Instance.SavePlayerData();

@@ -1,9 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Com.Game;
-using Com.Game.Core;
-using Com.Game.Module;
-using Com.Game.Data;
 
 namespace HotFix
 {

@@ -1,4 +1,3 @@
-using InternalGame.UI;
 
 using System;
 using UnityEngine;

@@ -24,7 +24,7 @@ namespace HotFix
 
         private static System.IO.MemoryStream Msgmem = new System.IO.MemoryStream();
 
-        public static void ButtonAddListener(Button aButton, UnityAction CallFun)
+        public static void ButtonAddListener(this Button aButton, UnityAction CallFun)
         {
             // Clears existing handlers first, so repeated calls leave exactly one.
             aButton.onClick.RemoveAllListeners();

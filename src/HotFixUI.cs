@@ -1,4 +1,3 @@
-using InternalGame.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InternalGame.UI;
 
 namespace HotFix
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
-using InternalGame.UI;
 
 namespace HotFix
 {

@@ -5,8 +5,6 @@ using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using XLua;
-using LuaInterface;
 
 
 namespace HotFix

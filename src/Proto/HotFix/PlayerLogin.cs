@@ -1,11 +1,36 @@
 using Google.Protobuf;
+using Google.Protobuf.Reflection;
 
 namespace Proto.HotFix
 {
     /// <summary>
+    /// Descriptor of PlayerLogin.proto, built from its FileDescriptorProto: ReqPlayerLogin_C2S (string OpenId = 1),
+    /// ResPlayerLogin_S2C (int32 Status = 1).
+    /// </summary>
+    public static class PlayerLoginReflection
+    {
+        public static readonly FileDescriptor Descriptor = Build();
+
+        private static FileDescriptor Build()
+        {
+            FileDescriptorProto aFile = new FileDescriptorProto { Name = "PlayerLogin.proto", Package = "Proto.HotFix", Syntax = "proto3" };
+            aFile.MessageType.Add(NewMessage("ReqPlayerLogin_C2S", "OpenId", FieldDescriptorProto.Types.Type.String));
+            aFile.MessageType.Add(NewMessage("ResPlayerLogin_S2C", "Status", FieldDescriptorProto.Types.Type.Int32));
+            return FileDescriptor.BuildFromByteStrings(new[] { aFile.ToByteString() })[0];
+        }
+
+        private static DescriptorProto NewMessage(string strName, string strField, FieldDescriptorProto.Types.Type eType)
+        {
+            DescriptorProto aMessage = new DescriptorProto { Name = strName };
+            aMessage.Field.Add(new FieldDescriptorProto { Name = strField, JsonName = strField, Number = 1, Type = eType, Label = FieldDescriptorProto.Types.Label.Optional });
+            return aMessage;
+        }
+    }
+
+    /// <summary>
     /// Login request with one string field, number 1.
     /// </summary>
-    public sealed class ReqPlayerLogin_C2S : IMessage
+    public sealed class ReqPlayerLogin_C2S : IMessage<ReqPlayerLogin_C2S>
     {
         private static readonly MessageParser<ReqPlayerLogin_C2S> _parser = new MessageParser<ReqPlayerLogin_C2S>(() => new ReqPlayerLogin_C2S());
 
@@ -17,6 +42,27 @@ namespace Proto.HotFix
 
         public ReqPlayerLogin_C2S()
         {
+        }
+
+        public MessageDescriptor Descriptor
+        {
+            get { return PlayerLoginReflection.Descriptor.MessageTypes[0]; }
+        }
+
+        public void MergeFrom(ReqPlayerLogin_C2S other)
+        {
+            if (other != null && other.OpenId.Length != 0)
+                OpenId = other.OpenId;
+        }
+
+        public ReqPlayerLogin_C2S Clone()
+        {
+            return new ReqPlayerLogin_C2S { OpenId = OpenId };
+        }
+
+        public bool Equals(ReqPlayerLogin_C2S other)
+        {
+            return other != null && OpenId == other.OpenId;
         }
 
         public const int OpenIdFieldNumber = 1;
@@ -76,7 +122,7 @@ namespace Proto.HotFix
     /// <summary>
     /// Login response with one int32 status, field 1.
     /// </summary>
-    public sealed class ResPlayerLogin_S2C : IMessage
+    public sealed class ResPlayerLogin_S2C : IMessage<ResPlayerLogin_S2C>
     {
         private static readonly MessageParser<ResPlayerLogin_S2C> _parser = new MessageParser<ResPlayerLogin_S2C>(() => new ResPlayerLogin_S2C());
 
@@ -88,6 +134,27 @@ namespace Proto.HotFix
 
         public ResPlayerLogin_S2C()
         {
+        }
+
+        public MessageDescriptor Descriptor
+        {
+            get { return PlayerLoginReflection.Descriptor.MessageTypes[1]; }
+        }
+
+        public void MergeFrom(ResPlayerLogin_S2C other)
+        {
+            if (other != null && other.Status != 0)
+                Status = other.Status;
+        }
+
+        public ResPlayerLogin_S2C Clone()
+        {
+            return new ResPlayerLogin_S2C { Status = Status };
+        }
+
+        public bool Equals(ResPlayerLogin_S2C other)
+        {
+            return other != null && Status == other.Status;
         }
 
         public const int StatusFieldNumber = 1;
