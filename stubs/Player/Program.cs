@@ -175,6 +175,11 @@ public static class PlayerCommands
         Image aImage = aTrans.GetComponent<Image>();
         if (aImage != null && aImage.sprite != null)
             aLine.Append(" sprite=" + aImage.sprite.name);
+        if (aImage != null && aImage.color.r + aImage.color.g + aImage.color.b < 3)
+            aLine.Append(" color=" + aImage.color);
+        LoopScrollRect aLoop = aTrans.GetComponent<LoopScrollRect>();
+        if (aLoop != null)
+            aLine.Append(" scroll=" + aLoop.m_nScrollIndex);
         Console.WriteLine(aLine);
         for (int i = 0; i < aTrans.childCount; i++)
             Show(aTrans.GetChild(i), nDepth + 1);
