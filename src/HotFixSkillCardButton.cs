@@ -201,6 +201,8 @@ namespace HotFix
 
 
             //如果当前等级可以突破且自身突破等级没有达到改等级突破上限
+            m_aButtonGroup_ShengJi.gameObject.SetActive(true);
+            m_aButtonGroup_TuPo.gameObject.SetActive(false);
             for (int i = 0; i< Singleton<GameRunTimeData>.Instance.m_aConfigData.NeedBreakSkillLv.Count; i++)
             {
                 // The break button replaces level up only when nLv equals entry i and the break
@@ -210,8 +212,6 @@ namespace HotFix
                 {
                     m_aButtonGroup_ShengJi.gameObject.SetActive(false);
                     m_aButtonGroup_TuPo.gameObject.SetActive(true);
-                    // Neither button is reset when no entry matches, so a recycled card keeps the
-                    // previous skill's ShengJi and TuPo visibility.
                     return;
                 }
             }

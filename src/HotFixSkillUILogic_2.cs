@@ -431,7 +431,7 @@ namespace HotFix
             m_aCurSkill_CuLueJINengMiaoShu.text = MyTools.GetSkillShortDescribe(aSkillData, Singleton<GameData>.Instance.GetSkillLvBySN(aSkillData.m_nSN));
 
             //技能天赋
-            SetTianFuData();
+            SetTianFuData_2();
         }
 
         /// <summary>
