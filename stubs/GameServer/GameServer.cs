@@ -120,6 +120,8 @@ public class GameServer
                 m_mapDeviceIds[strId] = true;
                 return Reply(200, new { deviceId = strId });
             case "/zone/zonegroup":
+                if (m_ltZones.Count == 0)
+                    return Reply(404, null, "no zones");
                 return Reply(200, m_ltZones.Select((s, i) => new { zoneGroupId = i + 1, zoneName = s, status = 1 }).ToList());
             default:
                 int nZone = j.ContainsKey("zoneGroupId") && j["zoneGroupId"] != null && j["zoneGroupId"].IsInt ? (int)j["zoneGroupId"] : 0;

@@ -45,10 +45,11 @@ public static class PlayerCommands
     private static Stopwatch m_aClock = Stopwatch.StartNew();
     private static double m_dLastFrame;
 
-    /// <summary>Puts Main on a new object and runs the first frame.</summary>
+    /// <summary>Puts Main on a new object and runs the first frame (its time counts from here).</summary>
     public static void Start()
     {
         new GameObject("Main").AddComponent<Main>();
+        m_dLastFrame = m_aClock.Elapsed.TotalSeconds;
         Frame();
     }
 

@@ -37,7 +37,7 @@ namespace NetEngine
             try
             {
                 aClient.Connect(strHost, nPort);
-                Post(aClient, () => OnConnected?.Invoke());
+                Post(aClient, () => Raise("connected", strHost, nPort, OnConnected));
                 MSGProtoBuf aMsg;
                 while ((aMsg = MsgFrame.Read(aClient.GetStream())) != null)
                 {
@@ -50,7 +50,16 @@ namespace NetEngine
                 if (m_aClient == aClient)
                     Debug.LogError("TcpSocket " + strHost + ":" + nPort + " " + e.Message);
             }
-            Post(aClient, () => OnDisconnected?.Invoke());
+            Post(aClient, () => Raise("closed", strHost, nPort, OnDisconnected));
+        }
+
+        /// <summary>
+        /// Logs the connection event, then raises it.
+        /// </summary>
+        private static void Raise(string strWhat, string strHost, int nPort, Action aEvent)
+        {
+            Debug.Log("TcpSocket " + strWhat + " " + strHost + ":" + nPort);
+            aEvent?.Invoke();
         }
 
         /// <summary>
