@@ -120,7 +120,7 @@ namespace HotFix.Tests
             // hot-fix bus here, in a lobby entered with the Player's commands.
             string strDir = SaveDir(a => a["bOpenBG"] = false);
             UseData(strDir);
-            PlayerCommands.Start();
+            PlayerRun.StartInProcess();
             PlayerCommands.Run(Enter);
             PlayerCommands.Run("wait 0.3");
             AudioSource aBgm = GameObject.Find("BGM").GetComponent<AudioSource>();

@@ -89,12 +89,11 @@ namespace HotFix.Tests
             StringWriter aLog = new StringWriter();
             Environment.SetEnvironmentVariable("HOTFIX_DATA", PlayerRun.NewDataDir());
             Environment.SetEnvironmentVariable("HOTFIX_SERVER", "http://127.0.0.1:9");
-            EngineLoop.Reset();
             PublicConst.bUseNet = false;
             Console.SetOut(aLog);
             try
             {
-                PlayerCommands.Start();
+                PlayerRun.StartInProcess();
                 PlayerCommands.Run("wait 0.3");
                 PlayerCommands.Run("show");
                 PlayerCommands.Run("click Text_EnterBtn");

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using UnityEngine;
 
 namespace HotFix.Tests
 {
@@ -39,6 +41,18 @@ namespace HotFix.Tests
                 }
                 return aOut.Result + aErr.Result;
             }
+        }
+
+        /// <summary>
+        /// Starts the game inside the test process, as the Player does: the engine and the hot-fix singletons that
+        /// hold scene objects are made anew first, so each in-process start is a fresh one.
+        /// </summary>
+        public static void StartInProcess()
+        {
+            EngineLoop.Reset();
+            foreach (Type aType in new[] { typeof(HotFixLogicManager), typeof(HotFixUIManager), typeof(HotFixCommandManager) })
+                typeof(HotFixSingleton<>).MakeGenericType(aType).GetField("m_aInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            PlayerCommands.Start();
         }
     }
 }
