@@ -140,7 +140,8 @@ public class CommoneRewardItem : MonoBehaviour
 }
 
 /// <summary>
-/// A button that rewards watching an ad (OnSussessEvent); SetText fills its first three Texts.
+/// Stand-in for the ad service's button (ads are not rebuilt): no ad is shown, so OnSussessEvent never fires.
+/// SetText fills its first three Texts.
 /// </summary>
 public class ADButton : MonoBehaviour
 {
