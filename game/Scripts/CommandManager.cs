@@ -28,7 +28,6 @@ public class BaseCommandData : IEngineCommandData
 /// </summary>
 public class CommandManager : Singleton<CommandManager>
 {
-    private const int kINFINITE = 0x7FFFFFFF;
     private Dictionary<CommandType, List<CommandListenerDeleagate>> m_mapListeners = new Dictionary<CommandType, List<CommandListenerDeleagate>>();
     private List<IEngineCommandData>[] m_aQueues = { new List<IEngineCommandData>(), new List<IEngineCommandData>() };
     private int m_nActiveQueue;
@@ -56,7 +55,11 @@ public class CommandManager : Singleton<CommandManager>
     /// </summary>
     public bool VTriggerCommand(IEngineCommandData pCommand)
     {
-        return pCommand != null && Dispatch(pCommand);
+        if (!m_mapListeners.TryGetValue(pCommand.VGetCommandType(), out var lt) || lt.Count == 0)
+            return false;
+        foreach (CommandListenerDeleagate aListener in lt.ToArray())
+            aListener(pCommand);
+        return true;
     }
 
     /// <summary>
@@ -64,7 +67,7 @@ public class CommandManager : Singleton<CommandManager>
     /// </summary>
     public bool VQueueCommand(IEngineCommandData pCommand)
     {
-        if (pCommand == null || !m_mapListeners.TryGetValue(pCommand.VGetCommandType(), out var lt) || lt.Count == 0)
+        if (!m_mapListeners.TryGetValue(pCommand.VGetCommandType(), out var lt) || lt.Count == 0)
             return false;
         m_aQueues[m_nActiveQueue].Add(pCommand);
         return true;
@@ -79,28 +82,18 @@ public class CommandManager : Singleton<CommandManager>
         int nEnd = Environment.TickCount + nMaxMillis;
         List<IEngineCommandData> ltRun = m_aQueues[m_nActiveQueue];
         m_nActiveQueue = 1 - m_nActiveQueue;
-        m_aQueues[m_nActiveQueue].Clear();
         while (ltRun.Count > 0)
         {
             IEngineCommandData aCmd = ltRun[0];
             ltRun.RemoveAt(0);
-            Dispatch(aCmd);
-            if (nMaxMillis != kINFINITE && Environment.TickCount - nEnd >= 0)
+            VTriggerCommand(aCmd);
+            if (Environment.TickCount - nEnd >= 0)
                 break;
         }
         bool bDone = ltRun.Count == 0;
         m_aQueues[m_nActiveQueue].AddRange(ltRun);
         ltRun.Clear();
         return bDone;
-    }
-
-    private bool Dispatch(IEngineCommandData pCommand)
-    {
-        if (!m_mapListeners.TryGetValue(pCommand.VGetCommandType(), out var lt) || lt.Count == 0)
-            return false;
-        foreach (CommandListenerDeleagate aListener in lt.ToArray())
-            aListener(pCommand);
-        return true;
     }
 }
 

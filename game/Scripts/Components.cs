@@ -107,15 +107,8 @@ public class JiaohuanComponent : MonoBehaviour
 /// </summary>
 public class TalentCom : MonoBehaviour
 {
-    public int m_nSkillSN;
-    public int m_nTalentSN;
-    public int m_nStep;
-
     public void SetData(int nSkillSN, int nTalentSN, int nStep)
     {
-        m_nSkillSN = nSkillSN;
-        m_nTalentSN = nTalentSN;
-        m_nStep = nStep;
     }
 }
 
@@ -133,9 +126,7 @@ public class CommoneRewardItem : MonoBehaviour
 {
     public void SetData(string strName, int nNum)
     {
-        Text aText = GetComponentInChildren<Text>(true);
-        if (aText != null)
-            aText.text = strName + " x" + nNum;
+        GetComponentInChildren<Text>(true).text = strName + " x" + nNum;
     }
 }
 
@@ -146,11 +137,9 @@ public class CommoneRewardItem : MonoBehaviour
 public class ADButton : MonoBehaviour
 {
     public Action<bool> OnSussessEvent;
-    public int m_nType;
 
     public void SetText(int nType, string str1, string str2, string str3)
     {
-        m_nType = nType;
         Text[] aTexts = GetComponentsInChildren<Text>(true);
         string[] aStr = { str1, str2, str3 };
         for (int i = 0; i < aTexts.Length && i < aStr.Length; i++)

@@ -65,7 +65,7 @@ public static class MyLog
 
     private static string Join(object[] args)
     {
-        return args == null ? "null" : string.Join(" ", args.Select(a => a == null ? "null" : a.ToString()));
+        return string.Join(" ", args.Select(a => a == null ? "null" : a.ToString()));
     }
 }
 

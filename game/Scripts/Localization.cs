@@ -14,10 +14,9 @@ public static class Localization
     {
         if (m_mapText == null)
         {
-            string strFile = Path.Combine(Application.dataPath, "Data", "Localization.json");
-            m_mapText = File.Exists(strFile) ? LitJson.JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(strFile)) : new Dictionary<string, string>();
+            m_mapText = LitJson.JsonMapper.ToObject<Dictionary<string, string>>(File.ReadAllText(Path.Combine(Application.dataPath, "Data", "Localization.json")));
         }
-        return strKey != null && m_mapText.TryGetValue(strKey, out string str) ? str : strKey;
+        return m_mapText.TryGetValue(strKey, out string str) ? str : strKey;
     }
 }
 

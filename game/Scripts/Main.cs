@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class Main : MonoBehaviour
 {
-    public const string UIRootPath = "Assets/Art/pgbundle/UI/UIRoot.prefab";
+    private const string UIRootPath = "Assets/Art/pgbundle/UI/UIRoot.prefab";
     public static Action OnUpdate;
     public static Action OnLateUpdate;
     public static Action OnFixedUpdate;

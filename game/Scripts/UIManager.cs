@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UIManager : Singleton<UIManager>
 {
-    public const string MessageBoxPath = "Assets/Art/pgbundle/UI/package_messagebox/MessageBoxUI.prefab";
+    private const string MessageBoxPath = "Assets/Art/pgbundle/UI/package_messagebox/MessageBoxUI.prefab";
 
     /// <summary>Closed windows are kept under this object (tagged "Hide"); Main sets it.</summary>
     public Transform m_aHideParent;

@@ -25,8 +25,7 @@ namespace UnityEngine
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        public static void Destroy(Object obj) => EngineLoop.Destroy(obj, false);
-        public static void DestroyImmediate(Object obj) => EngineLoop.Destroy(obj, true);
+        public static void Destroy(Object obj) => EngineLoop.Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -40,9 +39,8 @@ namespace UnityEngine
             go.m_bKeep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Views.Instantiate(original, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Views.Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Views.Instantiate(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original) where T : Object => Views.Instantiate(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Views.Instantiate(original, parent);
     }
 
     public sealed class GameObject : Object
@@ -51,7 +49,6 @@ namespace UnityEngine
         internal bool m_bActive = true, m_bAsset, m_bKeep;
         internal Dictionary<string, string> m_mapKeys;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
 
         /// <summary>An asset (prefab) object is outside the scene: never found, ticked nor sent messages.</summary>
@@ -69,7 +66,6 @@ namespace UnityEngine
         public bool activeSelf => m_bActive;
         internal bool ActiveChain => m_bActive && (transform.m_parent is null || transform.m_parent.gameObject.ActiveChain);
         public bool activeInHierarchy => !m_bAsset && ActiveChain;
-        public bool CompareTag(string tag) => this.tag == tag;
         /// <summary>A key of this object's view line that the loader did not consume, else null.</summary>
         public string GetViewKey(string strKey) => m_mapKeys != null && m_mapKeys.TryGetValue(strKey, out string s) ? s : null;
 
@@ -135,7 +131,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) => AllActive().FirstOrDefault(g => g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => AllActive().Where(g => g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -145,7 +140,6 @@ namespace UnityEngine
         public Transform transform => m_go.transform;
         public override string name { get => m_go.name; set => m_go.name = value; }
         public T GetComponent<T>() => m_go.GetComponent<T>();
-        public Component GetComponent(Type type) => m_go.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
     }
@@ -212,14 +206,12 @@ namespace UnityEngine
         }
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public IEnumerator GetEnumerator() => m_lChildren.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
@@ -246,26 +238,16 @@ namespace UnityEngine
     {
         [NonSerialized] internal bool m_bAwoken, m_bStarted;
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => ReferenceEquals(c, routine));
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.m_root == routine);
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
     }
 
     public class YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_fSeconds;
-        public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal IEnumerator m_root;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal Coroutine m_wait;
-        internal float m_fResume;
         internal int m_nFrame;
         internal bool m_bDone;
         internal Coroutine() { }

@@ -26,10 +26,8 @@ namespace UnityEngine
             s_bInStep = true;
             try
             {
-                Time.unscaledDeltaTime = fRealDelta;
                 Time.deltaTime = fRealDelta * Time.timeScale;
                 Time.time += Time.deltaTime;
-                Time.realtimeSinceStartup += fRealDelta;
                 Time.frameCount++;
                 if (s_strLoadScene != null) SceneManager.LoadNow();
                 List<MonoBehaviour> l = Behaviours();
@@ -69,7 +67,6 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour mb in Behaviours())
                 Send(mb, "OnApplicationQuit");
-            Application.isPlaying = false;
         }
 
         /// <summary>Destroys every object and clears all engine state (for in-process tests).</summary>
@@ -83,7 +80,7 @@ namespace UnityEngine
             s_lDestroy.Clear();
             s_bInStep = false;
             SceneManager.Reset();
-            Time.deltaTime = Time.unscaledDeltaTime = Time.time = Time.realtimeSinceStartup = 0;
+            Time.deltaTime = Time.time = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             PlayerPrefs.Reset();
@@ -159,10 +156,10 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> Tree(GameObject go) => go.transform.m_lChildren.ToArray().SelectMany(t => Tree(t.gameObject)).Prepend(go);
 
-        internal static void Destroy(Object o, bool bNow)
+        internal static void Destroy(Object o)
         {
             if (!o) return;
-            if (bNow || !s_bInStep) DestroyNow(o);
+            if (!s_bInStep) DestroyNow(o);
             else if (!s_lDestroy.Any(x => ReferenceEquals(x, o)))
                 s_lDestroy.Add(o);
         }
@@ -210,7 +207,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{mb.name}' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_owner = mb, m_root = routine };
+            var co = new Coroutine { m_owner = mb };
             co.m_stack.Push(routine);
             s_lCoroutines.Add(co);
             Run(co);
@@ -223,13 +220,13 @@ namespace UnityEngine
                 if (ReferenceEquals(co.m_owner, mb) && fnMatch(co)) co.m_bDone = true;
         }
 
-        /// <summary>Advances a coroutine until it waits (null: next frame, WaitForSeconds, another coroutine) or ends.</summary>
+        /// <summary>Advances a coroutine until it waits (null: next frame, another coroutine) or ends.</summary>
         static void Run(Coroutine co)
         {
             co.m_nFrame = Time.frameCount;
             while (!co.m_bDone)
             {
-                if (co.m_wait != null && !co.m_wait.m_bDone || Time.time < co.m_fResume) return;
+                if (co.m_wait != null && !co.m_wait.m_bDone) return;
                 co.m_wait = null;
                 IEnumerator e = co.m_stack.Peek();
                 try
@@ -255,9 +252,6 @@ namespace UnityEngine
                     case Coroutine w:
                         co.m_wait = w;
                         break;
-                    case WaitForSeconds s:
-                        co.m_fResume = Time.time + s.m_fSeconds;
-                        return;
                     default:
                         return;
                 }
@@ -272,11 +266,6 @@ namespace UnityEngine
         /// <summary>GameObject: the view at the asset path (a cached prefab, null when missing); other assets: a blank placeholder named by the path.</summary>
         public static T Load<T>(string path) where T : Object
         {
-            if (typeof(Component).IsAssignableFrom(typeof(T)))
-            {
-                GameObject go = Load<GameObject>(path);
-                return go ? go.GetComponent<T>() : null;
-            }
             if (typeof(T) != typeof(GameObject)) return Blank<T>(path);
             string strFile = Path.Combine(AppContext.BaseDirectory, path);
             if (!File.Exists(strFile) && !path.StartsWith("Assets/"))
@@ -317,7 +306,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

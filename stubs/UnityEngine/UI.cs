@@ -39,18 +39,6 @@ namespace UnityEngine.Events
                 a(arg0);
         }
     }
-
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_lCalls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => m_lCalls.Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (UnityAction<T0, T1> a in m_lCalls.ToArray())
-                a(arg0, arg1);
-        }
-    }
 }
 
 namespace UnityEngine.EventSystems
@@ -75,9 +63,7 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        float m_fFill = 1;
         public Sprite sprite { get; set; }
-        public float fillAmount { get => m_fFill; set => m_fFill = Mathf.Clamp01(value); }
     }
 
     public class Text : Graphic
@@ -98,22 +84,8 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-        float m_fMin, m_fMax = 1, m_fValue;
-        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => m_fMin; set { m_fMin = value; Set(m_fValue); } }
-        public float maxValue { get => m_fMax; set { m_fMax = value; Set(m_fValue); } }
-        public float value { get => m_fValue; set => Set(value); }
-
-        void Set(float f)
-        {
-            f = Mathf.Clamp(f, m_fMin, m_fMax);
-            if (m_fValue != f)
-            {
-                m_fValue = f;
-                onValueChanged.Invoke(f);
-            }
-        }
+        float m_fValue;
+        public float value { get => m_fValue; set => m_fValue = Mathf.Clamp01(value); }
     }
 
     public class Toggle : Selectable
@@ -122,9 +94,8 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         bool m_bIsOn;
         ToggleGroup m_group;
-        public bool isOn { get => m_bIsOn; set => Set(value, true); }
+        public bool isOn { get => m_bIsOn; set => Set(value); }
         public ToggleGroup group { get => m_group; set => SetGroup(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         /// <summary>An active toggle is registered with its group; turning it on turns the others off.</summary>
         void SetGroup(ToggleGroup g, bool bMember)
@@ -141,23 +112,22 @@ namespace UnityEngine.UI
         protected override void OnEnable() => SetGroup(m_group, false);
         protected override void OnDisable() => SetGroup(null, false);
 
-        void Set(bool b, bool bSend)
+        void Set(bool b)
         {
             if (m_bIsOn == b) return;
             m_bIsOn = b;
-            if (m_group != null && m_group.isActiveAndEnabled && IsActive() && (m_bIsOn || !m_group.AnyTogglesOn() && !m_group.allowSwitchOff))
+            if (m_group != null && m_group.isActiveAndEnabled && IsActive() && (m_bIsOn || !m_group.AnyTogglesOn()))
             {
                 m_bIsOn = true;
-                m_group.NotifyToggleOn(this, bSend);
+                m_group.NotifyToggleOn(this);
             }
-            if (bSend) onValueChanged.Invoke(m_bIsOn);
+            onValueChanged.Invoke(m_bIsOn);
         }
     }
 
     public class ToggleGroup : UIBehaviour
     {
         [NonSerialized] readonly List<Toggle> m_lToggles = new List<Toggle>();
-        public bool allowSwitchOff { get; set; }
 
         public void RegisterToggle(Toggle toggle)
         {
@@ -167,33 +137,16 @@ namespace UnityEngine.UI
         public void UnregisterToggle(Toggle toggle) => m_lToggles.Remove(toggle);
         public bool AnyTogglesOn() => m_lToggles.Exists(t => t.isOn);
 
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        public void NotifyToggleOn(Toggle toggle)
         {
             foreach (Toggle t in m_lToggles.ToArray())
-                if (t != toggle) SetOff(t, sendCallback);
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool b = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (Toggle t in m_lToggles.ToArray())
-                SetOff(t, sendCallback);
-            allowSwitchOff = b;
-        }
-
-        static void SetOff(Toggle t, bool bSend)
-        {
-            if (bSend) t.isOn = false;
-            else
-                t.SetIsOnWithoutNotify(false);
+                if (t != toggle) t.isOn = false;
         }
     }
 
     public class ScrollRect : UIBehaviour
     {
         public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public RectTransform content { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
     }
 }
@@ -207,11 +160,5 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume { get; set; } = 1;
-        public bool mute { get; set; }
-        public bool loop { get; set; }
-        public AudioClip clip { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 }

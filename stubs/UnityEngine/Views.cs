@@ -81,10 +81,7 @@ namespace UnityEngine
                 case "height": rt.sizeDelta = new Vector2(rt.sizeDelta.x, F(v)); break;
                 case "pos": string[] a = v.Split(','); rt.localPosition = new Vector3(F(a[0]), F(a[1]), 0); break;
                 case "text": Need<Text>(go).text = v; break;
-                case "sprite": Need<Image>(go).sprite = Resources.Blank<Sprite>(v); break;
-                case "value": Need<Slider>(go).value = F(v); break;
                 case "isOn": Need<Toggle>(go).isOn = bool.Parse(v); break;
-                case "interactable": Need<Selectable>(go).interactable = bool.Parse(v); break;
                 case "group": lGroups.Add((Need<Toggle>(go), v, strWhere)); break;
                 default: (go.m_mapKeys ??= new Dictionary<string, string>())[k] = v; break;
             }
@@ -132,7 +129,7 @@ namespace UnityEngine
         }
 
         /// <summary>Deep copy of original's object tree; Awake/OnEnable run on the copy when it is active.</summary>
-        internal static T Instantiate<T>(T original, Transform parent, bool bWorld) where T : Object
+        internal static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             GameObject src = original is Component c ? c.gameObject : original as GameObject;
             if (src is null) return original;
@@ -142,8 +139,8 @@ namespace UnityEngine
             go.name = src.name + "(Clone)";
             foreach ((Component a, Component b) in lPairs)
                 CopyFields(a, b, map);
-            if (parent == null || bWorld)
-                go.transform.localPosition = src.transform.position - (parent == null ? Vector3.zero : parent.position);
+            if (parent == null)
+                go.transform.localPosition = src.transform.position;
             EngineLoop.Spawn(go, parent);
             return (T)map[original];
         }

@@ -27,18 +27,22 @@ public class ChallengeDataManager : Singleton<ChallengeDataManager>
     public void GetChallengeReward(int nID)
     {
         SaveData aSave = Singleton<GameData>.Instance.m_aSaveData;
-        ChallengeData a = m_ltChallengeData.Find(b => b.nID == nID);
+        ChallengeData a = Find(nID);
         if (a == null || !a.m_bFinish || aSave.ltChallengeReward.Contains(nID))
             return;
         aSave.ltChallengeReward.Add(nID);
         foreach (KeyValue aReward in a.ltReward)
             Singleton<GameData>.Instance.AddItem(aReward.m_nKey, (int)aReward.m_nValue);
-        Singleton<GameData>.Instance.SavePlayerData();
     }
 
     public void SetCurChallengeData(int nID)
     {
-        m_aCurChallengeData = m_ltChallengeData.Find(a => a.nID == nID);
+        m_aCurChallengeData = Find(nID);
+    }
+
+    private ChallengeData Find(int nID)
+    {
+        return m_ltChallengeData.Find(a => a.nID == nID);
     }
 
     public bool HasFactorDataTypeKey(T_FactorDataType eType)

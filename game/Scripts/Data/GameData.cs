@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public class GameData : Singleton<GameData>
 {
-    public const int GoldSN = 7020001;
+    private const int GoldSN = 7020001;
     public SaveData m_aSaveData;
 
     public GameData()
@@ -344,7 +344,7 @@ public class GameData : Singleton<GameData>
 
     public bool HasRunTimeData()
     {
-        return m_aSaveData.m_aSaveRunTimeData?.m_nSceneSN > 0;
+        return m_aSaveRunTimeData.m_nSceneSN > 0;
     }
 
     public void SetNewUnLockDLC(int nSN)

@@ -158,7 +158,7 @@ public class GameRunTimeData : Singleton<GameRunTimeData>
             if (aSkill != null)
                 PlayerSkill.Add(aSkill);
         }
-        SelectPlayerSkill.Clear();
+        SetSelectPlayerSkill();
     }
 
     /// <summary>

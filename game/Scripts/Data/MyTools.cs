@@ -47,7 +47,7 @@ public static class MyTools
 
     public static float Lerp(float a, float b, float t)
     {
-        return a + (b - a) * Mathf.Clamp01(t);
+        return Mathf.Lerp(a, b, t);
     }
 
     public static bool IsZero(float f)
@@ -104,7 +104,7 @@ public static class MyTools
     }
 
     /// <summary>
-    /// The shop gets new goods once a day.
+    /// Marks the shop new on the first call of a day.
     /// </summary>
     public static void RefershShopData(DateTime now)
     {

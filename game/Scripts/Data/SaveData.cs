@@ -12,7 +12,6 @@ public class SaveData
     public int nSelectHeroSN;
     public int nSkillGroupIndex;
     public bool bOpenBG = true;
-    public bool bOpenSound = true;
     public bool bShopNew;
     /// <summary>The last id given by MyTools.GetSaveGeneralID.</summary>
     public int nGeneralID;
@@ -74,7 +73,7 @@ public class WorldSaveData
 }
 
 /// <summary>
-/// Day-bound state; days are day numbers (MyTools.GetDayNum).
+/// Day-bound state; the days are day numbers (MyTools.GetDayNum), except m_lSuijiEventDay, a day of the month.
 /// </summary>
 public class PlayGameSaveData
 {
